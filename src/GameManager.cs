@@ -75,6 +75,14 @@ public class LoginPanel : MonoBehaviour
 		btnStart = transform.Find("Center/BtnStart").gameObject;
 		btnStoryLevel = transform.Find("Center/BtnStartStory").gameObject;
 		btnStoryLevelGrey = transform.Find("Center/BtnStartStoryGrey").gameObject;
+		settingBgA = transform.Find("SettingBgA").gameObject;
+		settingBgB = transform.Find("SettingBgB").gameObject;
+		btnSoundEffectA = transform.Find("SettingBgA/BtnSoundEffect").GetComponent<Button>();
+		btnSoundMusicA = transform.Find("SettingBgA/BtnSoundMusic").GetComponent<Button>();
+		btnImpactA = transform.Find("SettingBgA/BtnImpact").gameObject;
+		btnSoundEffectB = transform.Find("SettingBgB/BtnSoundEffect").GetComponent<Button>();
+		btnSoundMusicB = transform.Find("SettingBgB/BtnSoundMusic").GetComponent<Button>();
+		btnImpactB = transform.Find("SettingBgB/BtnImpact").gameObject;
 
 		DoUIAdaption();
 		API.ShowNewCrossForCenterBottomHop(0, Common.IsIpad() ? crossPromoViewIpad : crossPromoView);
@@ -700,4 +708,73 @@ public class StoryChapterItem : MonoBehaviour
     {
         Common.PlaySoundEffect("SFX:unlockStage");
     }
+}
+
+
+/// <summary>
+/// The scene's root. It holds the tips, the home screen, the level list, the story panel, the game view and the
+/// dialogs opened over them.
+/// </summary>
+public class GameManager : MonoBehaviour
+{
+	public static GameManager Instance;
+	public static bool IsDebugFreeHint;
+	private GameObject loginPanel;
+	private GameObject levelPanel;
+	private GameObject storyLevelPanel;
+	private GameObject gameView;
+	private int currentLevel;
+
+	void Awake()
+	{
+		Instance = this;
+		gameObject.AddComponent<LivesSystem>();
+		AddPanel("TipsPanel");
+		loginPanel = AddPanel("LoginPanel");
+		levelPanel = AddPanel("LevelPanel");
+		storyLevelPanel = AddPanel("StoryLevelPanel");
+		gameView = AddPanel("GameView");
+		levelPanel.SetActive(false);
+		storyLevelPanel.SetActive(false);
+		gameView.SetActive(false);
+	}
+
+	public GameObject AddPanel(string prefabName)
+	{
+		return Instantiate(Resources.Load<GameObject>("UI/Prefab/" + prefabName), transform);
+	}
+
+	public void ShowLevelPanel()
+	{
+		loginPanel.SetActive(false);
+		levelPanel.SetActive(true);
+	}
+
+	public GameObject GetLevelPanel()
+	{
+		return levelPanel;
+	}
+
+	public void StartLevelFromLoginPanel()
+	{
+		loginPanel.SetActive(false);
+		currentLevel = GameData.GetMaxPlayableLevel();
+		gameView.SetActive(true);
+		gameView.transform.Find("textLevel").GetComponent<Text>().text = "Level " + currentLevel;
+	}
+
+	public void ShowStoryLevelPanel()
+	{
+		loginPanel.SetActive(false);
+		storyLevelPanel.SetActive(true);
+		if (storyLevelPanel.transform.childCount == 0)
+		{
+			foreach (string id in StoryChapterTemplate.Dic().Keys)
+			{
+				StoryChapterItem item = Instantiate(Resources.Load<GameObject>("UI/Prefab/StoryChapterItem"), storyLevelPanel.transform).GetComponent<StoryChapterItem>();
+				item.Init();
+				item.SetItemData(int.Parse(id));
+			}
+		}
+	}
 }
