@@ -94,10 +94,9 @@ public class LoginPanel : MonoBehaviour
 
 	void Update()
 	{
-		// This refreshes the promo roughly every three seconds: at 60 fps it fires every 180
-		// frames. If targetFrameRate is 0, the modulus divides by zero. With the default of -1,
-		// the divisor is -3, so the call runs every third frame.
-		if (Time.frameCount % (Application.targetFrameRate * 3) == 0 )
+		// This refreshes the promo every three seconds of game time, whatever the frame rate:
+		// once each time the time passes a multiple of three seconds.
+		if ((int)(Time.time / 3f) != (int)((Time.time - Time.deltaTime) / 3f))
 		{
 			API.ShowNewCrossForCenterBottomHop(0, Common.IsIpad() ? crossPromoViewIpad : crossPromoView);
 		}

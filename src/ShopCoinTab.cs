@@ -255,8 +255,8 @@ public class ShopCoinTab : MonoBehaviour
                 one.Play(Root_CoinAnime.InverseTransformPoint(startPos),Root_CoinAnime.InverseTransformPoint(coinIcon.transform.position), null);
                 creatCoinInterval = 0.1f;
             }
-            duration -= Time.fixedDeltaTime;
-            creatCoinInterval -= Time.fixedDeltaTime;
+            duration -= Time.deltaTime;
+            creatCoinInterval -= Time.deltaTime;
             return duration > 0f;
         });
 

@@ -251,7 +251,7 @@ namespace UnityEngine
 		private static readonly Stopwatch clock = Stopwatch.StartNew();
 		public static int frameCount { get; internal set; }
 		public static float deltaTime => 1f / 60f;
-		public static float fixedDeltaTime => 0.02f;
+		public static float time => frameCount * deltaTime;
 		public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
 	}
 

@@ -60,6 +60,10 @@ public class GameTests
 		Assert.False(Active("LoginPanel/Debug"));
 		Assert.Contains("[Consent] TopGdprTips.Create", log.ToString());
 		Assert.Contains("[CrossPromo] Show 0 at CrossPromoView", log.ToString());
+		UnityPlayer.Frame(178);
+		Assert.Single(log.ToString().Split('\n'), line => line.StartsWith("[CrossPromo] Show"));
+		UnityPlayer.Frame();
+		Assert.Equal(2, log.ToString().Split('\n').Count(line => line.StartsWith("[CrossPromo] Show")));
 	}
 
 	[Fact]
@@ -381,7 +385,9 @@ public class GameTests
 		UnityPlayer.Frame(15);
 		Assert.InRange(int.Parse(tab.lblCoinCount.text), 1, 899);
 		Assert.InRange(tab.Root_CoinAnime.GetChild(0).localPosition.y, -299f, 499f);
-		UnityPlayer.Frame(60);
+		UnityPlayer.Frame(40);
+		Assert.InRange(int.Parse(tab.lblCoinCount.text), 1, 899);
+		UnityPlayer.Frame(20);
 		Assert.Equal("900", tab.lblCoinCount.text);
 		Assert.Equal(0, tab.Root_CoinAnime.childCount);
 		Assert.Contains("[AppsFlyer] purchase 0 Coin900", log.ToString());
