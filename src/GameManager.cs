@@ -378,7 +378,7 @@ public class LoginPanel : MonoBehaviour
         string adType = "Level" + GameData.GetMaxPlayableLevel(); 
         RenveVanHelper.Level = GameData.GetMaxPlayableLevel();
         RenveVanHelper.Track("iap", 1, string.Empty, 0);
-        WJUtils.InAppPurchase(9002,
+        WJUtils.InAppPurchase(ShopCoinTab.PURCHASED_TAG,
 				config.IapId,
 				(int callbackTag, string callbackValue) =>
 				{
@@ -420,13 +420,13 @@ public class LoginPanel : MonoBehaviour
 	{
 		Common.PlaySoundEffect("Common:button");
 
-		WJUtils.InAppRestore(9001,
+		WJUtils.InAppRestore(ShopCoinTab.RESTORE_TAG,
 				(int callbackTag, string callbackValue) =>
 				{
 					Debug.Log("InAppRestore callbackTag" + callbackTag + "callbackValue" + callbackValue);
-					// Ads are removed only when the tag matches the request id 9001 and the value
-					// is "R". Any other callback is logged only.
-					if (callbackTag == 9001 && callbackValue == "R")
+					// Ads are removed only when the tag matches the request id RESTORE_TAG and the
+					// value is "R". Any other callback is logged only.
+					if (callbackTag == ShopCoinTab.RESTORE_TAG && callbackValue == "R")
 					{
 						Debug.Log("恢复购买成功");
 						GameData.SetRestoreIAP();
