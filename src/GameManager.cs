@@ -154,24 +154,18 @@ public class LoginPanel : MonoBehaviour
 		// the notch.
 		if(Common.IsIphoneXSeries())
 		{
-			var rt = top.GetComponent<RectTransform>();
-			var oriP = rt.anchoredPosition3D;
-			rt.anchoredPosition3D = oriP + new Vector3(0f, -80f, 0f);
-			var debugrt = debugMenu.GetComponent<RectTransform>();
-			var odebugP = debugrt.anchoredPosition3D;
-			debugrt.anchoredPosition3D = odebugP + new Vector3(0f, -80f, 0f);
+			top.GetComponent<RectTransform>().anchoredPosition3D += new Vector3(0f, -80f, 0f);
+			debugMenu.GetComponent<RectTransform>().anchoredPosition3D += new Vector3(0f, -80f, 0f);
 		}
 		if(Common.IsIpad())
 		{
-			var oriP = crossPromoView.anchoredPosition3D;
-			crossPromoView.anchoredPosition3D = oriP + new Vector3(0f, -20f, 0f);
+			crossPromoView.anchoredPosition3D += new Vector3(0f, -20f, 0f);
 		}
 		// Screens at least twice as tall as they are wide, such as 2436x1125, move the promo up by
 		// 150. On an iPad this adds to the -20 set just above.
-		if((float)Screen.height / (float)Screen.width >= 2.0f)
+		if((float)Screen.height / Screen.width >= 2.0f)
 		{
-			var oriP = crossPromoView.anchoredPosition3D;
-			crossPromoView.anchoredPosition3D = oriP + new Vector3(0f, 150f, 0f);
+			crossPromoView.anchoredPosition3D += new Vector3(0f, 150f, 0f);
 		}
 	}
 
@@ -375,7 +369,6 @@ public class LoginPanel : MonoBehaviour
 		Common.PlaySoundEffect("Common:button");
 
         var config = StoreTemplate.Tem("NoAds");
-        string adType = "Level" + GameData.GetMaxPlayableLevel(); 
         RenveVanHelper.Level = GameData.GetMaxPlayableLevel();
         RenveVanHelper.Track("iap", 1, string.Empty, 0);
         WJUtils.InAppPurchase(ShopCoinTab.PURCHASED_TAG,
@@ -386,14 +379,12 @@ public class LoginPanel : MonoBehaviour
                     // decimal separator may throw or parse wrongly.
                     float price = float.Parse(Common.GetProductNumericPriceByIapId(config.IapId, false));
                     string currency = Common.GetProductCurrencyCodeByIapId(config.IapId);
-                    string IapId = config.IapId;
-                    string key = config.key;
-                    EventTrackingHelper.TrackPurchaseEvent(price, currency, IapId, key);
+                    EventTrackingHelper.TrackPurchaseEvent(price, currency, config.IapId, config.key);
                     OnShopPurchaseSuccess("NoAds");
                     Debug.Log(string.Format("===IAP Callback: Buy {0} Success", "NoAds" + "===Tag==" + callbackTag + "===Value===" + callbackValue));
                     RenveVanHelper.Level = GameData.GetMaxPlayableLevel();
                     RenveVanHelper.Track("iap", 2, string.Empty, 0);
-                    RenveVanHelper.Track("pay", 0, key, Common.GetProductNumericPriceByIapId(IapId, true) + "." + currency);
+                    RenveVanHelper.Track("pay", 0, config.key, Common.GetProductNumericPriceByIapId(config.IapId, true) + "." + currency);
                 });	
 	}
 
@@ -680,11 +671,10 @@ public class StoryChapterItem : MonoBehaviour
 
     protected bool InitIsUnlocked()
     {
-        bool isUnlock = true;
         // Page 1 is the only page that reports locked. Every other page reports unlocked.
         if (mPageNo == 1)
             return false;
-        return isUnlock;
+        return true;
     }
 
     private void ShowLevelItems(int level, int index)

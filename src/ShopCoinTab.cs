@@ -127,7 +127,7 @@ public class ShopCoinTab : MonoBehaviour
 		        config.key, config.IapId, Common.GetProductCurrencyCodeByIapId(config.IapId) );
 	        
 	        OnShopPurchaseSuccess(key);
-	        Debug.Log($"===IAP Callback: Buy {$"{key}" + "===Tag==" + callbackTag + "===Value===" + callbackValue} Success");
+	        Debug.Log($"===IAP Callback: Buy {key}===Tag=={callbackTag}===Value==={callbackValue} Success");
         } );
         
         Common.PlaySoundEffect("Common:button");
@@ -246,7 +246,7 @@ public class ShopCoinTab : MonoBehaviour
         float creatCoinInterval = 0f;
         yield return new WaitWhile(() =>
         {
-            lblCoinCount.text = string.Empty+(int)Mathf.Lerp(nowNum , finalCount , 1f - (duration / 1f));
+            lblCoinCount.text = ((int)Mathf.Lerp(nowNum , finalCount , 1f - (duration / 1f))).ToString();
 
             if (finalCount > nowNum && creatCoinInterval <= 0 && duration > Obj_CoinAnime.Duration)
             {
@@ -260,7 +260,7 @@ public class ShopCoinTab : MonoBehaviour
             return duration > 0f;
         });
 
-        lblCoinCount.text = string.Empty+finalCount;
+        lblCoinCount.text = finalCount.ToString();
     }
     
 
