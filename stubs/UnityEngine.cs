@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine, UnityEngine.UI, UnityEngine.SceneManagement): only what the game's
-// scripts call, working as Unity does where a job depends on it. UnityPlayer is the part of the Unity player that
+// scripts call, working as Unity does where the game depends on it. UnityPlayer is the part of the Unity player that
 // the host and the tests drive: the scene's roots, the frame step and a reset. Prefabs are plain-text layouts
 // under Resources/, one object a line: its path under the root ("." for the root) and the type names of its
 // components, or Field=path to set a component's public field to the object or component at that path.
