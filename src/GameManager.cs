@@ -371,7 +371,7 @@ public class LoginPanel : MonoBehaviour
         var config = StoreTemplate.Tem("NoAds");
         RenveVanHelper.Level = GameData.GetMaxPlayableLevel();
         RenveVanHelper.Track("iap", 1, string.Empty, 0);
-        WJUtils.InAppPurchase(ShopCoinTab.PURCHASED_TAG,
+        WJUtils.InAppPurchase(9002,
 				config.IapId,
 				(int callbackTag, string callbackValue) =>
 				{
@@ -411,13 +411,13 @@ public class LoginPanel : MonoBehaviour
 	{
 		Common.PlaySoundEffect("Common:button");
 
-		WJUtils.InAppRestore(ShopCoinTab.RESTORE_TAG,
+		WJUtils.InAppRestore(9001,
 				(int callbackTag, string callbackValue) =>
 				{
 					Debug.Log("InAppRestore callbackTag" + callbackTag + "callbackValue" + callbackValue);
-					// Ads are removed only when the tag matches the request id RESTORE_TAG and the
-					// value is "R". Any other callback is logged only.
-					if (callbackTag == ShopCoinTab.RESTORE_TAG && callbackValue == "R")
+					// Ads are removed only when the tag matches the request id 9001 and the value
+					// is "R". Any other callback is logged only.
+					if (callbackTag == 9001 && callbackValue == "R")
 					{
 						Debug.Log("恢复购买成功");
 						GameData.SetRestoreIAP();
